@@ -24,7 +24,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
         if (instance == null)
         {
             instance = this;
-            ZPlayerPrefs.Initialize("YOUR_PREFS_PASSWORD", SystemInfo.deviceUniqueIdentifier);
+            SPlayerPrefs.Initialize("YOUR_PREFS_PASSWORD", SystemInfo.deviceUniqueIdentifier);
         }
         else if (instance != this)
         {

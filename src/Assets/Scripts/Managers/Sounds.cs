@@ -1,0 +1,59 @@
+// The game's sound effects, each played on the AudioSource beside it (silent while the sound toggle is off).
+using UnityEngine;
+
+public class Sounds : MonoBehaviour
+{
+    public static Sounds instance;
+
+    public AudioClip ShootClip, BonusClip, LoseClip, SplashClip, ClickClip, UnlockClip, BuyClip;
+
+    private AudioSource source;
+
+    void Awake()
+    {
+        if (instance == null)
+            instance = this;
+        source = GetComponent<AudioSource>();
+    }
+
+    private void Play(AudioClip clip, float pitch = 1f)
+    {
+        source.pitch = pitch;
+        source.PlayOneShot(clip);
+    }
+
+    public void Shoot()
+    {
+        Play(ShootClip);
+    }
+
+    public void Bonus()
+    {
+        Play(BonusClip);
+    }
+
+    public void Lose()
+    {
+        Play(LoseClip);
+    }
+
+    public void Splash(float pitch)
+    {
+        Play(SplashClip, pitch);
+    }
+
+    public void Click()
+    {
+        Play(ClickClip);
+    }
+
+    public void Unlock()
+    {
+        Play(UnlockClip);
+    }
+
+    public void Buy()
+    {
+        Play(BuyClip);
+    }
+}

@@ -1,0 +1,4 @@
+// Stand-in for Unity IAP's UnityEngine.Purchasing.Extension.
+namespace UnityEngine.Purchasing.Extension;
+
+public interface IPurchasingModule { }
