@@ -78,7 +78,7 @@ public static class Program
     {
         foreach (GameObject g in Engine.Objects())
         {
-            if (g.GetComponent<TMP_Text>() is TMP_Text text && text.enabled)
+            if (g.GetComponent<TMP_Text>() is TMP_Text text && text.enabled && text.color.a > 0)
                 output.WriteLine(g.name + ": " + text.text);
             if (g.GetComponent<Button>() is Button button && button.enabled)
                 output.WriteLine(button.interactable ? "[" + g.name + "]" : "[" + g.name + " disabled]");
