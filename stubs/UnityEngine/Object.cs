@@ -411,7 +411,7 @@ namespace UnityEngine
                 bool engineType = t.Namespace != null && t.Namespace != "Game";
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || !engineType && (f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)))
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || !engineType && (f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)))
                         continue;
                     if (engineType || f.IsPublic || f.IsDefined(typeof(SerializeField)))
                         f.SetValue(to, Copy(f.GetValue(from), map));
