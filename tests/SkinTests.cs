@@ -63,6 +63,14 @@ public class SkinTests
     }
 
     [Fact]
+    public void SkinsFromAnEarlierStartAreListedOffline()
+    {
+        App.Launch();
+        App.Launch(fresh: false, online: false);
+        Assert.Equal(5, App.Do("click Faces", "wait 1", "screen").Split("[Skin]").Length - 1);
+    }
+
+    [Fact]
     public void AFirstStartOfflineHasNoSkinsButKeepsTheDefaultFace()
     {
         App.Launch(online: false);
