@@ -64,7 +64,7 @@ public static class Program
         for (Transform t = target.transform; t != null; t = t.parent)
         {
             CanvasGroup group = t.GetComponent<CanvasGroup>();
-            if (group != null && (!group.blocksRaycasts || !group.interactable))
+            if (group != null && !group.blocksRaycasts)
                 return false;
         }
         if (target.GetComponent<Toggle>() is Toggle toggle)

@@ -63,7 +63,7 @@ static class App
         Transform line = Engine.Find("Line1").First().transform;
         for (int i = 0; i < 3000; i++)
         {
-            var before = line.GetComponentsInChildren<Target>().ToDictionary(t => t, t => t.transform.localPosition.x);
+            var before = line.Cast<Transform>().ToDictionary(t => t.GetComponent<Target>(), t => t.localPosition.x);
             Engine.Run(0.1f);
             var landing = before.Keys.Where(t => t != null && !t.IsBroken()).ToDictionary(t => t, t => 4 * t.transform.localPosition.x - 3 * before[t]);
             Target aim = landing.Keys.FirstOrDefault(t => Math.Abs(landing[t]) < 1.2f);

@@ -44,11 +44,9 @@ namespace UnityEngine.Networking
 
         public string url { get; private set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
-        public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
-        public bool isDone { get; private set; }
 
         public static UnityWebRequest Get(string uri)
         {
@@ -65,7 +63,6 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            isDone = true;
             if (!Engine.Online)
             {
                 isNetworkError = true;
@@ -76,11 +73,10 @@ namespace UnityEngine.Networking
             {
                 using (HttpResponseMessage response = client.Send(request))
                 {
-                    responseCode = (long)response.StatusCode;
                     downloadHandler.data = response.Content.ReadAsByteArrayAsync().Result;
-                    isHttpError = responseCode >= 400;
+                    isHttpError = (int)response.StatusCode >= 400;
                     if (isHttpError)
-                        error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+                        error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
             }
             catch (Exception e)
@@ -114,18 +110,15 @@ namespace UnityEngine
         }
 
         public string url { get; }
-        public bool isDone { get { return true; } }
         public override bool keepWaiting { get { return false; } }
         public string error { get { return request.error; } }
-        public byte[] bytes { get { return request.downloadHandler.data; } }
-        public string text { get { return request.downloadHandler.text; } }
 
         // The PNG's width and height, from its header; the texture is named after its file.
         public Texture2D texture
         {
             get
             {
-                byte[] b = bytes ?? new byte[0];
+                byte[] b = request.downloadHandler.data ?? new byte[0];
                 Func<int, int> at = i => b.Length >= i + 4 ? b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3] : 8;
                 return new Texture2D(at(16), at(20)) { name = Path.GetFileName(new Uri(url).AbsolutePath) };
             }

@@ -84,9 +84,6 @@ namespace UnityEngine
                 Engine.destroyQueue.Add(o);
         }
 
-        public static void DontDestroyOnLoad(Object o)
-        {
-        }
     }
 
     public sealed class GameObject : Object
@@ -168,12 +165,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return components.Where(c => !c.destroyed).OfType<T>()
-                .Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
-        }
-
         public void SendMessage(string methodName, object value = null)
         {
             foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList())
@@ -205,11 +196,6 @@ namespace UnityEngine
             return go.GetComponentInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return go.GetComponentsInChildren<T>();
-        }
-
         public void SendMessage(string methodName, object value = null)
         {
             go.SendMessage(methodName, value);
@@ -232,8 +218,6 @@ namespace UnityEngine
                     Engine.Call(b, value ? "OnEnable" : "OnDisable");
             }
         }
-
-        public bool isActiveAndEnabled { get { return isEnabled && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -243,11 +227,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Engine.StartCoroutine(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.routines.RemoveAll(r => r.owner == (object)this);
         }
 
         public void Invoke(string methodName, float time)
@@ -265,16 +244,6 @@ namespace UnityEngine
             Engine.invokes.RemoveAll(i => i.owner == (object)this);
         }
 
-        public void CancelInvoke(string methodName)
-        {
-            Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.invokes.Any(i => i.owner == (object)this && i.method == methodName);
-        }
-
         public static void print(object message)
         {
             Debug.Log(message);
@@ -286,7 +255,7 @@ namespace UnityEngine
     {
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Quaternion localRotation = Quaternion.identity;
+        public Vector3 localEulerAngles;
         [NonSerialized] Transform parentTransform;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
 
@@ -323,9 +292,6 @@ namespace UnityEngine
             }
         }
 
-        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -339,25 +305,9 @@ namespace UnityEngine
             Engine.ActivityChanged(go, was);
         }
 
-        public void SetAsLastSibling()
-        {
-            parentTransform?.children.Remove(this);
-            parentTransform?.children.Add(this);
-        }
-
-        public Transform Find(string n)
-        {
-            return children.FirstOrDefault(c => c.name == n);
-        }
-
         public void Translate(float x, float y, float z)
         {
             position += new Vector3(x, y, z);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += translation;
         }
 
         public void Rotate(Vector3 eulers)
@@ -369,8 +319,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta;
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = value; } }
-        public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
     }
 
     // Instantiate: a clone of the hierarchy, its public and [SerializeField] fields (all fields of the engine's
@@ -498,6 +446,5 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get { return true; } }
     }
 }

@@ -7,9 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-
     public abstract class UnityEventBase
     {
         class PersistentCall
@@ -44,29 +41,17 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-
         public void Invoke()
         {
             InvokeCalls(new object[0]);
-            listeners.ToList().ForEach(l => l());
         }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-
         public void Invoke(T0 arg0)
         {
             InvokeCalls(new object[] { arg0 });
-            listeners.ToList().ForEach(l => l(arg0));
         }
     }
 }
@@ -90,7 +75,6 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         public bool preserveAspect;
-        public float fillAmount = 1;
     }
 
     public class Selectable : Behaviour
@@ -133,21 +117,17 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float minValue, maxValue = 1, value;
+        public float value;
     }
 
     public class ScrollRect : Behaviour
     {
-        public RectTransform content;
         public Vector2 normalizedPosition;
-        public bool horizontal = true, vertical = true;
-        public float horizontalNormalizedPosition { get { return normalizedPosition.x; } set { normalizedPosition.x = value; } }
     }
 
     public class CanvasGroup : Behaviour
     {
-        public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true;
+        public bool blocksRaycasts = true;
     }
 }
 
