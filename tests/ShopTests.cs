@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+using ChartboostSDK;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -67,6 +69,14 @@ public class ShopTests
         Assert.Contains("Donuts: 350", App.Do("wait 1", "click Reward", "wait 1", "screen"));
         Assert.Contains("Analytics: Reward product=plus50fake", App.Log.ToString());
         Assert.DoesNotContain("[Reward]", App.Do("offline", "wait 5", "screen"));
+        App.Do("online", "wait 5");
+        Object.Destroy(SkinMenu.instance);
+        Object.Destroy(MenuController.instance);
+        Object.Destroy(AdManager.instance);
+        App.Do("wait 0.1");
+        Assert.Null(NetworkManager.ConnectivityChanged);
+        Chartboost.showRewardedVideo(CBLocation.GameScreen);
+        Assert.Equal(350, GameController.instance.Currency);
     }
 
     [Fact]
@@ -78,5 +88,9 @@ public class ShopTests
         App.Do("click InternalAd");
         Assert.Matches("Open URL: https://play.google.com/store/apps/details\\?id=com.valnelia.(cakerush|donutdrop)", App.Log.ToString());
         Assert.Matches("r=gamead/appaction.* appaction\\[ad_id\\]=[12] ", App.Log.ToString());
+        AdManager.instance.InternalAdChance = 0;
+        Game.Config.TestMode = true;
+        Assert.True(Task.Run(() => App.Do("wait 30")).Wait(60000), "the banner rotation hangs");
+        Assert.Contains("Showing banner from network ADMOB", App.Log.ToString());
     }
 }

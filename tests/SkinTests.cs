@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -60,6 +61,10 @@ public class SkinTests
     {
         App.Launch();
         Assert.Contains("Donuts: 350", App.Do("click Faces", "wait 1", "click Plus50", "screen"));
+        var results = new List<bool>();
+        for (int network = 0; network < 4; network++)
+            AdManager.instance.ShowRewardBasedVideo(() => { }, results.Add);
+        Assert.Equal(new[] { true, true, true, true }, results);
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the Chartboost SDK: a cached ad can be shown; shown, it plays through (a rewarded video rewards).
+// Stand-in for the Chartboost SDK: a cached ad can be shown; shown, it plays through (a rewarded video rewards), then is dismissed.
 using System;
 using UnityEngine;
 
@@ -25,6 +25,7 @@ public static class Chartboost
         rewarded = false;
         Debug.Log("Chartboost: rewarded video played");
         didCompleteRewardedVideo?.Invoke(location, 1);
+        didDismissRewardedVideo?.Invoke(location);
     }
 
     public static void showInterstitial(CBLocation location)

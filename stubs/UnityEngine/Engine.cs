@@ -1,5 +1,5 @@
 // Stand-in for the Unity player itself: the scene, the frame loop, coroutines, Invoke and the messages
-// (Awake, OnEnable, Start, FixedUpdate, Update), and the host's side that example/ and the tests call.
+// (Awake, OnEnable, Start, FixedUpdate, Update, OnDestroy), and the host's side that example/ and the tests call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -229,6 +229,8 @@ namespace UnityEngine
             }
             else if (o is MonoBehaviour b)
             {
+                if (b.awoken)
+                    Call(b, "OnDestroy");
                 behaviours.Remove(b);
                 routines.RemoveAll(r => r.owner == (object)b);
                 invokes.RemoveAll(i => i.owner == (object)b);

@@ -44,6 +44,7 @@ public class AdManager : MonoBehaviour, IRevMobListener  {
 
     Action onRewardStart;
     Action<bool> onRewardComplete;
+    bool chartboostRewarded;
 
     enum AdNetworks
     {
@@ -72,6 +73,12 @@ public class AdManager : MonoBehaviour, IRevMobListener  {
         Debug.Log("AdMan Start" + Time.realtimeSinceStartup.ToString());
         Loading.instance.LoadingComplete += InitAds;
         Purchaser.instance.PurchasePerformed += CheckPurchase;
+    }
+
+    void OnDestroy()
+    {
+        Chartboost.didCompleteRewardedVideo -= didCompleteRewardedVideo;
+        Chartboost.didDismissRewardedVideo -= didFailRewardedVideo;
     }
 
     private void IncrementNetwork(ref AdNetworks network)
@@ -195,7 +202,7 @@ public class AdManager : MonoBehaviour, IRevMobListener  {
             }
             else
             {
-                while (currentNetworkBanner == AdNetworks.UNITYADS || currentNetworkBanner == AdNetworks.CHARTBOOST || currentNetworkBanner == AdNetworks.ADMOB)
+                while (!Game.Config.TestMode && (currentNetworkBanner == AdNetworks.UNITYADS || currentNetworkBanner == AdNetworks.CHARTBOOST || currentNetworkBanner == AdNetworks.ADMOB))
                 {
                     IncrementNetwork(ref currentNetworkBanner);
                 }
@@ -297,7 +304,7 @@ public class AdManager : MonoBehaviour, IRevMobListener  {
 
     public void ExecuteBanner()
     {
-        Application.OpenURL(gameAds.data[SelectedAd].link_android);
+        Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? gameAds.data[SelectedAd].link_ios : gameAds.data[SelectedAd].link_android);
         AnalyticsController.instance.SendAdAction(gameAds.data[SelectedAd].id);
     }
 
@@ -472,12 +479,15 @@ public class AdManager : MonoBehaviour, IRevMobListener  {
 
     private void didCompleteRewardedVideo(CBLocation location, int reward)
     {
+        chartboostRewarded = true;
         onRewardComplete(true);
     }
 
     private void didFailRewardedVideo(CBLocation location)
     {
-        onRewardComplete(false);
+        if (!chartboostRewarded)
+            onRewardComplete(false);
+        chartboostRewarded = false;
     }
 
     void RequestInterstitial()

@@ -62,6 +62,11 @@ public class SkinMenu : MonoBehaviour {
 		NetworkManager.ConnectivityChanged += ConnectivityChanged;
 	}
 
+	private void OnDestroy()
+	{
+		NetworkManager.ConnectivityChanged -= ConnectivityChanged;
+	}
+
 	private void ConnectivityChanged(bool hasInternet)
 	{
 		Button50Currency.interactable = hasInternet;

@@ -73,6 +73,11 @@ public class MenuController : MonoBehaviour
         QuitPanel.SetActive(false);
     }
 
+    void OnDestroy()
+    {
+        NetworkManager.ConnectivityChanged -= ConnectivityChanged;
+    }
+
     void Start()
     {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
