@@ -83,12 +83,12 @@ public class MenuController : MonoBehaviour
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         gameState = GameStateEnum.StateMenu;
         int hour = 3600000;
-        LocalNotification.CancelNotification(2);
-        LocalNotification.CancelNotification(3);
-        LocalNotification.CancelNotification(4);
-        LocalNotification.SendRepeatingNotification(2, 24L * hour, 72L * hour, "We miss you! %F0%9F%98%A2", "Come back and throw some stuff at friends!", new Color32(255, 255, 255, 255), true, true, true, "app_icon", null, "default");
-        LocalNotification.SendRepeatingNotification(3, 48L * hour, 72L * hour, "Smash a friend? %F0%9F%98%8F", "Okaay... Who shall we smash today?", new Color32(255, 255, 255, 255), true, true, true, "app_icon", null, "default");
-        LocalNotification.SendRepeatingNotification(4, 72L * hour, 72L * hour, "Throw some sweets? %F0%9F%8D%B0", "Choose your weapon and smash your friends!", new Color32(255, 255, 255, 255), true, true, true, "app_icon", null, "default");
+        LocalNotification.CancelNotification(Game.Config.ReminderNotificationChannel);
+        LocalNotification.CancelNotification(Game.Config.SkinsNotificationChannel);
+        LocalNotification.CancelNotification(Game.Config.CookiesNotificationChannel);
+        LocalNotification.SendRepeatingNotification(Game.Config.ReminderNotificationChannel, 24L * hour, 72L * hour, Game.Config.ReminderNotificationTitle, Game.Config.ReminderNotificationMessage, new Color32(255, 255, 255, 255), true, true, true, "app_icon", null, "default");
+        LocalNotification.SendRepeatingNotification(Game.Config.SkinsNotificationChannel, 48L * hour, 72L * hour, Game.Config.SkinsNotificationTitle, Game.Config.SkinsNotificationMessage, new Color32(255, 255, 255, 255), true, true, true, "app_icon", null, "default");
+        LocalNotification.SendRepeatingNotification(Game.Config.CookiesNotificationChannel, 72L * hour, 72L * hour, Game.Config.CookiesNotificationTitle, Game.Config.CookiesNotificationMessage, new Color32(255, 255, 255, 255), true, true, true, "app_icon", null, "default");
 
         for (int i = 0; i < Panels.Length; i++)
         {
@@ -99,16 +99,16 @@ public class MenuController : MonoBehaviour
         Ingame.SetActive(false);
         HideFrames();
         HomeScreen.SetActive(true);
-        if (!SPlayerPrefs.HasKey("LTR"))
+        if (!SPlayerPrefs.HasKey(Game.Config.LastTimeReward))
         {
             lastReward = DateTime.Now;
-            SPlayerPrefs.SetString("LTR", lastReward.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
+            SPlayerPrefs.SetString(Game.Config.LastTimeReward, lastReward.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
         }
         else
         {
             try
             {
-                lastReward = DateTime.Parse(SPlayerPrefs.GetString("LTR", string.Empty), CultureInfo.InvariantCulture);
+                lastReward = DateTime.Parse(SPlayerPrefs.GetString(Game.Config.LastTimeReward, string.Empty), CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
@@ -117,17 +117,17 @@ public class MenuController : MonoBehaviour
         }
         int timeleft = CalcTimeToNewReward();
         if (timeleft > 5)
-            LocalNotification.SendNotification(1, timeleft * 1000, "Doooughnuts! %F0%9F%8D%A9", "Your gift is now ready to be taken!", new Color32(255, 255, 255, 255), true, true, true, "app_icon", null, "default");
+            LocalNotification.SendNotification(Game.Config.RewardNotificationChannel, timeleft * 1000, Game.Config.RewardNotificationTitle, Game.Config.RewardNotificationMessage, new Color32(255, 255, 255, 255), true, true, true, "app_icon", null, "default");
         InvokeRepeating("UpdateRewardTimer", 1f, 1f);
     }
 
     int CalcTimeToNewReward() 
     {
-        int time = 60 * 60 * 9 - (int)((DateTime.Now - lastReward).TotalSeconds);
+        int time = Game.Config.TimeRewardSeconds - (int)((DateTime.Now - lastReward).TotalSeconds);
         if (time < 0)
             time = 0;
-        if (time > 60 * 60 * 9)
-            time = 60 * 60 * 9;
+        if (time > Game.Config.TimeRewardSeconds)
+            time = Game.Config.TimeRewardSeconds;
         return time;
     }
 
@@ -141,7 +141,7 @@ public class MenuController : MonoBehaviour
             string remain = string.Format("{0}:{1:D2}:{2:D2}", tp.Hours, tp.Minutes, tp.Seconds);
             RewardTimer.SetText(remain);
             if (time == 3)
-                LocalNotification.CancelNotification(1);
+                LocalNotification.CancelNotification(Game.Config.RewardNotificationChannel);
         }
         else
         {
@@ -269,12 +269,12 @@ public class MenuController : MonoBehaviour
             return;
         }
         MenuAnimator.instance.AnimateCurrencySettings(false);
-        CakeImage.sprite = SkinManager.instance.FindSkinById(SkinManager.instance.GetSelectedSkin("projectiles")).SkinPreview;
+        CakeImage.sprite = SkinManager.instance.FindSkinById(SkinManager.instance.GetSelectedSkin(Game.Config.ProjectilesCategory)).SkinPreview;
         MenuAnimator.instance.HideButtons();
         HideFrames();
         ShowFrame(ContinueScreen);
         ContinueProgress.value = 1;
-        progressTween = DOTween.To(() => ContinueProgress.value, x => ContinueProgress.value = x, 0, 5)
+        progressTween = DOTween.To(() => ContinueProgress.value, x => ContinueProgress.value = x, 0, Game.Config.ContinueDuration)
                             .SetDelay(0.4f).OnComplete(() => 
                                                        {
                                                            HideFrame(ContinueScreen);
@@ -396,8 +396,8 @@ public class MenuController : MonoBehaviour
     {
         if (success)
         {
-            AnalyticsController.instance.SendPurchaseAction(AnalyticsController.PurchaseType.Reward, "plus50fake");
-            GameController.instance.AddCurrency(50);
+            AnalyticsController.instance.SendPurchaseAction(AnalyticsController.PurchaseType.Reward, Game.Config.Plus50fake);
+            GameController.instance.AddCurrency(Game.Config.CurrencyAdReward);
         }
     }
 
@@ -417,7 +417,7 @@ public class MenuController : MonoBehaviour
         {
             if (progressTween != null)
                 progressTween.Pause();
-            AnalyticsController.instance.SendPurchaseAction(AnalyticsController.PurchaseType.Reward, "continue");
+            AnalyticsController.instance.SendPurchaseAction(AnalyticsController.PurchaseType.Reward, Game.Config.Continue);
             mainCG.blocksRaycasts = false;
             MenuAnimator.instance.AnimateCurrencySettings(true);
             MenuAnimator.instance.HideButtons();
@@ -434,11 +434,11 @@ public class MenuController : MonoBehaviour
         if (time > 0)
             return;
         lastReward = DateTime.Now;
-        SPlayerPrefs.SetString("LTR", lastReward.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
-        GameController.instance.AddCurrency(150);
-        AnalyticsController.instance.SendPurchaseAction(AnalyticsController.PurchaseType.DailyReward, "plus150fake");
-        time = 60 * 60 * 9;
-        LocalNotification.SendNotification(1, time * 1000, "Doooughnuts! %F0%9F%8D%A9", "Your gift is now ready to be taken!", new Color32(255, 255, 255, 255), true, true, true, "app_icon", null, "default");
+        SPlayerPrefs.SetString(Game.Config.LastTimeReward, lastReward.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
+        GameController.instance.AddCurrency(Game.Config.CurrencyTimeReward);
+        AnalyticsController.instance.SendPurchaseAction(AnalyticsController.PurchaseType.DailyReward, Game.Config.Plus150fake);
+        time = Game.Config.TimeRewardSeconds;
+        LocalNotification.SendNotification(Game.Config.RewardNotificationChannel, time * 1000, Game.Config.RewardNotificationTitle, Game.Config.RewardNotificationMessage, new Color32(255, 255, 255, 255), true, true, true, "app_icon", null, "default");
     }
 
     public void ShareScreenshot()
