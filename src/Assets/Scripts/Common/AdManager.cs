@@ -24,8 +24,8 @@ public class AdManager : MonoBehaviour, IRevMobListener  {
 
     private Dictionary<string, string> REVMOB_APP_IDS = new Dictionary<string, string>
     {
-        {"Android", "REVMOB_ANDROID_APP_ID"},
-        {"IOS", "REVMOB_IOS_APP_ID"},
+        {"Android", Game.Config.RevMobAndroidId},
+        {"IOS", Game.Config.RevMobIOSId},
     };
 
     AdNetworks currentNetworkRewarded;
@@ -126,7 +126,7 @@ public class AdManager : MonoBehaviour, IRevMobListener  {
         MobileAds.SetiOSAppPauseOnBackground(true);
 
         //UnityAds
-        Advertisement.Initialize("UNITY_ADS_GAME_ID", Game.Config.TestMode);
+        Advertisement.Initialize(Game.Config.unityAdsId, Game.Config.TestMode);
 
         //REVMOB
         revmob = RevMob.Start(REVMOB_APP_IDS, "GameManager");
@@ -234,7 +234,7 @@ public class AdManager : MonoBehaviour, IRevMobListener  {
     {
         List<IMultipartFormSection> formData = Game.Network.CreateFormData();
 
-        UnityEngine.Networking.UnityWebRequest www = UnityEngine.Networking.UnityWebRequest.Post(Game.Network.BuildUrl("gamead/apprequest"), formData);
+        UnityEngine.Networking.UnityWebRequest www = UnityEngine.Networking.UnityWebRequest.Post(Game.Network.BuildUrl(Game.Config.AdEP), formData);
         yield return www.SendWebRequest();
 
         if (www.isNetworkError || www.isHttpError)
@@ -273,7 +273,7 @@ public class AdManager : MonoBehaviour, IRevMobListener  {
     {
         string bannerId = "ADMOB_BANNER_AD_UNIT_ID";
         if (Game.Config.TestMode)
-            bannerId = "ca-app-pub-3940256099942544/6300978111";
+            bannerId = Game.Config.BannerAdUnitTestId;
 
         bannerView = new BannerView(bannerId, AdSize.SmartBanner, AdPosition.Bottom);
     }
@@ -323,7 +323,7 @@ public class AdManager : MonoBehaviour, IRevMobListener  {
     {
         string adUnitId = "ADMOB_REWARDED_AD_UNIT_ID";
         if (Game.Config.TestMode)
-            adUnitId = "ca-app-pub-3940256099942544/5224354917";
+            adUnitId = Game.Config.RewardedVideoTestId;
 
         if (this.rewardBasedVideo != null && this.rewardBasedVideo.IsLoaded())
         {
@@ -494,7 +494,7 @@ public class AdManager : MonoBehaviour, IRevMobListener  {
     {
         string adUnitId = "ADMOB_INTERSTITIAL_AD_UNIT_ID";
         if (Game.Config.TestMode)
-            adUnitId = "ca-app-pub-3940256099942544/1033173712";
+            adUnitId = Game.Config.InterstitialTestId;
 
         if(interstitial != null && interstitial.IsLoaded())
         {
