@@ -143,7 +143,7 @@ namespace Game
         public const int CurrencyTier3 = 2000;
 
         // Game parameters
-        public const float SlinghshotAppearSpeed = 0.5f;
+        public const float SlingshotAppearSpeed = 0.5f;
 
 
         public const int MaxTargets = 20;
