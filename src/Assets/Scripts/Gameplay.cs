@@ -115,9 +115,9 @@ public class Gameplay : MonoBehaviour
         Targets[0] = new List<Target>();
 
         conveyors[0].index = 0;
-        conveyors[0].targetSpeed = 0.1f + Mathf.PerlinNoise(num * 0.1f, 0f) * 0.35f * Mathf.Min(num / 5f, 1f);
-        if (num < 20 && conveyors[0].targetSpeed > 0.22f)
-            conveyors[0].targetSpeed = 0.22f;
+        conveyors[0].targetSpeed = 0.1f + Mathf.PerlinNoise(num * 0.1f, 0f) * Game.Config.MaxGenSpeed * Mathf.Min(num / 5f, 1f);
+        if (num < 20 && conveyors[0].targetSpeed > Game.Config.SpeedLimit)
+            conveyors[0].targetSpeed = Game.Config.SpeedLimit;
         int targets = (int)(3 + (Mathf.PerlinNoise((num + 30) * 0.15f, 0f) * 12));
         if (SecondLine == 2)
             targets = (int)(targets * 0.7f);
@@ -159,9 +159,9 @@ public class Gameplay : MonoBehaviour
             Targets[1] = new List<Target>();
 
             conveyors[1].index = 1;
-            conveyors[1].targetSpeed = 0.07f + Mathf.PerlinNoise((num + 15) * 0.15f, 8f) * 0.35f * Mathf.Min(num / 5f, 1f);
-            if (num < 20 && conveyors[1].targetSpeed > 0.22f)
-                conveyors[1].targetSpeed = 0.22f;
+            conveyors[1].targetSpeed = 0.07f + Mathf.PerlinNoise((num + 15) * 0.15f, 8f) * Game.Config.MaxGenSpeed * Mathf.Min(num / 5f, 1f);
+            if (num < 20 && conveyors[1].targetSpeed > Game.Config.SpeedLimit)
+                conveyors[1].targetSpeed = Game.Config.SpeedLimit;
             targets = (int)(2 + (Mathf.PerlinNoise((num + 10) * 0.15f, 6f) * 12));
             if (SecondLine == 2)
                 targets = (int)(targets * 0.7f);
@@ -197,7 +197,7 @@ public class Gameplay : MonoBehaviour
             conveyors[1].targetSpeed = conveyors[0].targetSpeed * 0.75f;
 
         lastSpecial = Time.time;
-        SpecialRandom = UnityEngine.Random.value * 2;
+        SpecialRandom = UnityEngine.Random.value * Game.Config.SpecialIntervalVarInitial;
 
     }
 
@@ -289,10 +289,10 @@ public class Gameplay : MonoBehaviour
         GameController.instance.Score = 0;
 
         tapEnabled = true;
-        slingshot.transform.DOMoveY(-16.3f, 0.5f);
+        slingshot.transform.DOMoveY(-16.3f, Game.Config.SlingshotAppearSpeed);
 
         foreach (GameObject go in projectilePool)
-            go.GetComponentInChildren<SpriteRenderer>().sprite = SkinManager.instance.GetSelectedSkinImage("projectiles");
+            go.GetComponentInChildren<SpriteRenderer>().sprite = SkinManager.instance.GetSelectedSkinImage(Game.Config.ProjectilesCategory);
 
         StartLevel();
     }
@@ -400,9 +400,9 @@ public class Gameplay : MonoBehaviour
     private void MoveTargets(List<Target> Targets, LevelConveyor line)
     {
         float dir = line.Direction;
-        if (UnityEngine.Time.time - lastSpecial > 5f + SpecialRandom)
+        if (UnityEngine.Time.time - lastSpecial > Game.Config.SpecialInterval + SpecialRandom)
         {
-            SpecialRandom = UnityEngine.Random.value * 10;
+            SpecialRandom = UnityEngine.Random.value * Game.Config.SpecialIntervalVar;
             
             if (line.enableDirectionChange)
             {
@@ -464,9 +464,9 @@ public class Gameplay : MonoBehaviour
         float x;
         if (line.Direction < 0)
             x = HasSpace(1, line) + line.MinSpawnDistance
-                    + UnityEngine.Random.value * 5f;
+                    + UnityEngine.Random.value * Game.Config.SpawnDistanceVar;
         else x = -HasSpace(-1, line) - line.MinSpawnDistance
-                    - UnityEngine.Random.value * 5f;
+                    - UnityEngine.Random.value * Game.Config.SpawnDistanceVar;
 
         if (closeToEdge)
             x = ScreenWidthUnits
@@ -542,7 +542,7 @@ public class Gameplay : MonoBehaviour
                 else if (t.TargetType == 2)
                 {
                     bHit = true;
-                    GameController.instance.Currency += 5;
+                    GameController.instance.Currency += Game.Config.BonusValue;
                     Sounds.instance.Bonus();
                     ShowFivePlus();
                 }
@@ -585,7 +585,7 @@ public class Gameplay : MonoBehaviour
                     else if (t.TargetType == 2)
                     {
                         bHit = true;
-                        GameController.instance.Currency += 5;
+                        GameController.instance.Currency += Game.Config.BonusValue;
                         Sounds.instance.Bonus();
                         ShowFivePlus();
                     }
@@ -718,9 +718,9 @@ public class Gameplay : MonoBehaviour
             //moving projectile in tensed catapult
             PointFollower projectile = projectileFollowers[currentProjectile];
             projectile.enabled = false;
-            projectilePool[currentProjectile].transform.DOLocalMoveY(height, 0.3f).SetEase(Ease.OutCubic);
-            projectilePool[currentProjectile].transform.DOScale(0.5f, 0.3f).SetEase(Ease.OutQuad);
-            projectilePool[currentProjectile].transform.DOLocalRotate(new Vector3(0, 0, 360f), 0.3f, RotateMode.LocalAxisAdd).SetEase(Ease.Linear);
+            projectilePool[currentProjectile].transform.DOLocalMoveY(height, Game.Config.ProjectileTime).SetEase(Ease.OutCubic);
+            projectilePool[currentProjectile].transform.DOScale(0.5f, Game.Config.ProjectileTime).SetEase(Ease.OutQuad);
+            projectilePool[currentProjectile].transform.DOLocalRotate(new Vector3(0, 0, 360f), Game.Config.ProjectileTime, RotateMode.LocalAxisAdd).SetEase(Ease.Linear);
 
             StartCoroutine(CheckHit(currentProjectile));
             currentProjectile++;
