@@ -27,7 +27,7 @@ public class Target : MonoBehaviour
     {
         TargetType = type;
         if (type == 1)
-            Face.sprite = SkinManager.instance.GetSelectedSkinImage("faces");
+            Face.sprite = SkinManager.instance.GetSelectedSkinImage(Game.Config.FacesCategory);
         else
             Face.sprite = type == 2 ? BonusSprite : BombSprite;
     }

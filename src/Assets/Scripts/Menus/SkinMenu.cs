@@ -262,7 +262,7 @@ public class SkinMenu : MonoBehaviour {
 		{
 			if (success)
 			{
-				GameController.instance.AddCurrency(50);
+				GameController.instance.AddCurrency(Game.Config.CurrencyAdReward);
 				SelectSkin(selectedSkin);
 			}
 		});

@@ -92,9 +92,9 @@ public class SettingsManager : MonoBehaviour
         CurrencyPrice[1].SetText(meta.localizedPrice.ToString() + " " + meta.isoCurrencyCode);
         meta = Purchaser.instance.GetProductData(Purchaser.kProductCurrencyTier3).metadata;
         CurrencyPrice[2].SetText(meta.localizedPrice.ToString() + " " + meta.isoCurrencyCode);
-        CurrencyAmount[0].SetText("+" + 500);
-        CurrencyAmount[1].SetText("+" + 1200);
-        CurrencyAmount[2].SetText("+" + 2000);
+        CurrencyAmount[0].SetText("+" + Game.Config.CurrencyTier1);
+        CurrencyAmount[1].SetText("+" + Game.Config.CurrencyTier2);
+        CurrencyAmount[2].SetText("+" + Game.Config.CurrencyTier3);
     }
 
 	public void BuyNoAds()
