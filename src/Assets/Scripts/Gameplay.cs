@@ -102,14 +102,14 @@ public class Gameplay : MonoBehaviour
         UnityEngine.Random.InitState(num);
 
         //level design
-        int SecondLine = (Mathf.PerlinNoise(num * 0.2f, 4f) > 0.5f) ? 2 : 1;
+        int LineCount = (Mathf.PerlinNoise(num * 0.2f, 4f) > 0.5f) ? 2 : 1;
         if (num < 4)
-            SecondLine = 1;
+            LineCount = 1;
 
         int RandId = Mathf.PerlinNoise((num + 20) * 0.2f, 7f) > 0.5f ? 1 : 0;
 
-        conveyors = new LevelConveyor[SecondLine];
-        Targets = new List<Target>[SecondLine];
+        conveyors = new LevelConveyor[LineCount];
+        Targets = new List<Target>[LineCount];
 
         conveyors[0] = new LevelConveyor();
         Targets[0] = new List<Target>();
@@ -119,14 +119,14 @@ public class Gameplay : MonoBehaviour
         if (num < 20 && conveyors[0].targetSpeed > Game.Config.SpeedLimit)
             conveyors[0].targetSpeed = Game.Config.SpeedLimit;
         int targets = (int)(3 + (Mathf.PerlinNoise((num + 30) * 0.15f, 0f) * 12));
-        if (SecondLine == 2)
+        if (LineCount == 2)
             targets = (int)(targets * 0.7f);
         conveyors[0].Targets = targets;
         conveyors[0].TargetsTotal = targets;
         conveyors[0].Spawned = 0;
         conveyors[0].BonusTargets = CalcBonusTargets(num);
         conveyors[0].BadTargets = CalcBadTargets(num, targets);
-        if (SecondLine == 2)
+        if (LineCount == 2)
         {
             if (RandId == 0)
                 conveyors[0].targetSpeed *= 0.8f;
@@ -145,15 +145,15 @@ public class Gameplay : MonoBehaviour
 
         conveyors[0].ConveyorWidth = ScreenWidthUnits + (conveyors[0].Targets + conveyors[0].BonusTargets + conveyors[0].BadTargets) * (ScreenWidthUnits / 3);
         conveyors[0].MinSpawnDistance = conveyors[0].ConveyorWidth / (conveyors[0].Targets + 3);
-        if (SecondLine == 2)
+        if (LineCount == 2)
         {
             conveyors[0].ConveyorWidth *= 1.5f;
             conveyors[0].MinSpawnDistance *= 1.5f;
         }
 
-        Conveyor2.SetActive(SecondLine > 1);
+        Conveyor2.SetActive(LineCount > 1);
 
-        if (SecondLine == 2)
+        if (LineCount == 2)
         {
             conveyors[1] = new LevelConveyor();
             Targets[1] = new List<Target>();
@@ -163,7 +163,7 @@ public class Gameplay : MonoBehaviour
             if (num < 20 && conveyors[1].targetSpeed > Game.Config.SpeedLimit)
                 conveyors[1].targetSpeed = Game.Config.SpeedLimit;
             targets = (int)(2 + (Mathf.PerlinNoise((num + 10) * 0.15f, 6f) * 12));
-            if (SecondLine == 2)
+            if (LineCount == 2)
                 targets = (int)(targets * 0.7f);
             conveyors[1].Targets = targets;
             conveyors[1].TargetsTotal = targets;
@@ -191,9 +191,9 @@ public class Gameplay : MonoBehaviour
             conveyors[1].MinSpawnDistance *= 1.5f;
         }
 
-        if (SecondLine == 2 && RandId == 0)
+        if (LineCount == 2 && RandId == 0)
             conveyors[0].targetSpeed = conveyors[1].targetSpeed * 0.75f;
-        else if (SecondLine == 2 && RandId == 1)
+        else if (LineCount == 2 && RandId == 1)
             conveyors[1].targetSpeed = conveyors[0].targetSpeed * 0.75f;
 
         lastSpecial = Time.time;
@@ -228,8 +228,8 @@ public class Gameplay : MonoBehaviour
     {
         slingshot.state.Event += State_Event;
 
-        float height = 2f * Camera.main.orthographicSize;
-        ScreenWidthUnits = height * Camera.main.aspect;
+        float screenHeight = 2f * Camera.main.orthographicSize;
+        ScreenWidthUnits = screenHeight * Camera.main.aspect;
 
         StaticTargetsPosition = new List<Vector3>();
         foreach (Target t in StaticTargets)
