@@ -14,10 +14,10 @@ public class SlingshotResizer : MonoBehaviour
 
     void UpdateScale()
     {
-        float cameraHeight = (float)(Camera.main.orthographicSize * 2.0 * Screen.width / Screen.height);
+        float cameraWidth = (float)(Camera.main.orthographicSize * 2.0 * Screen.width / Screen.height);
         float targetWidth = 14.3f;
 
-        float scale = cameraHeight / targetWidth;
+        float scale = cameraWidth / targetWidth;
         transform.localScale = new Vector3(scale, scale, scale);
     }
 }
