@@ -8,6 +8,6 @@ public class DragTresholdUtil : MonoBehaviour
         int currentDragThreshold = EventSystem.current.pixelDragThreshold;
         EventSystem.current.pixelDragThreshold = Mathf.Max(
             currentDragThreshold,
-            (int)((float)currentDragThreshold * Screen.dpi / 160f));
+            (int)(currentDragThreshold * Screen.dpi / 160f));
     }
 }
