@@ -24,7 +24,10 @@ public static class Program
         switch (words.FirstOrDefault())
         {
             case "click":
-                if (words.Length < 2 || !Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 1))
+                int n = 1;
+                if (words.Length > 2 && !int.TryParse(words[2], out n))
+                    goto default;
+                if (words.Length < 2 || !Click(words[1], n))
                     output.WriteLine("no button to click: " + line.Substring(5).Trim());
                 break;
             case "tap":
@@ -34,7 +37,9 @@ public static class Program
                 Engine.Key(KeyCode.Escape);
                 break;
             case "wait":
-                Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                if (words.Length < 2 || !float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
+                    goto default;
+                Engine.Run(seconds);
                 return;
             case "offline":
             case "online":

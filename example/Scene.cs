@@ -144,7 +144,6 @@ public static class Scene
             s.ShootClip = clips[0];
             s.BonusClip = clips[1];
             s.LoseClip = clips[2];
-            s.SplashClip = clips[3];
             s.ClickClip = clips[4];
             s.UnlockClip = clips[5];
             s.BuyClip = clips[6];

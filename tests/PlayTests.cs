@@ -14,6 +14,8 @@ public class PlayTests
         Assert.Matches("GiftTimer: [89]:[0-5][0-9]:[0-5][0-9]", screen);
         Assert.Contains("[Play]", screen);
         Assert.Contains("Notification 1 in 32400 s: Doooughnuts!", App.Log.ToString());
+        Assert.Contains("commands: ", App.Do("wait"));
+        Assert.Contains("commands: ", App.Do("click Play x"));
     }
 
     [Fact]
@@ -27,6 +29,9 @@ public class PlayTests
         Assert.Contains("Score: 1", App.Do("screen"));
         Assert.Single(Engine.Find("Indicator"), i => i.GetComponent<Image>().color.r < 0.5f);
         Assert.Contains("Sound: splash", App.Log.ToString());
+        App.Find<ParticleEffect>("SplashEffect").sounds[0] = new AudioClip { name = "drip" };
+        App.Shoot();
+        Assert.Contains("Sound: drip", App.Log.ToString());
     }
 
     [Fact]
@@ -53,6 +58,24 @@ public class PlayTests
         App.ReachLevel(2);
         Assert.Contains("Level: 2", App.Do("screen"));
         Assert.Equal(8, GameController.instance.Score);
+    }
+
+    [Fact]
+    public void FromLevelSixTheSecondLineGetsItsOwnSpecial()
+    {
+        App.Launch();
+        App.Do("click Play", "wait 1");
+        GameController.instance.Level = 6;
+        App.ReachLevel(7);
+        Transform line = Engine.Find("Line2").First().transform;
+        var steps = Enumerable.Range(0, 60).Select(_ =>
+        {
+            float x = line.Cast<Transform>().First().localPosition.x;
+            App.Do("wait 0.5");
+            return line.Cast<Transform>().First().localPosition.x - x;
+        }).ToList();
+        Assert.Contains(steps, s => s < 0);
+        Assert.Contains(steps, s => s > 0 && s < 10);
     }
 
     [Fact]

@@ -68,7 +68,12 @@ public class ShopTests
         App.Shoot(0);
         Assert.Contains("Donuts: 350", App.Do("wait 1", "click Reward", "wait 1", "screen"));
         Assert.Contains("Analytics: Reward product=plus50fake", App.Log.ToString());
-        Assert.DoesNotContain("[Reward]", App.Do("offline", "wait 5", "screen"));
+        int offline = 0;
+        System.Action<bool> count = hasInternet => offline += hasInternet ? 0 : 1;
+        NetworkManager.ConnectivityChanged += count;
+        Assert.DoesNotContain("[Reward]", App.Do("offline", "wait 15", "screen"));
+        NetworkManager.ConnectivityChanged -= count;
+        Assert.Equal(1, offline);
         App.Do("online", "wait 5");
         Object.Destroy(SkinMenu.instance);
         Object.Destroy(MenuController.instance);

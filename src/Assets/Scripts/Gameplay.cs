@@ -178,11 +178,11 @@ public class Gameplay : MonoBehaviour
             {
                 float rand = UnityEngine.Random.value;
                 if (rand > 0.8f)
-                    conveyors[0].enableDirectionChange = true;
+                    conveyors[1].enableDirectionChange = true;
                 else if (rand > 0.6f)
-                    conveyors[0].enableSpeedBursts = true;
+                    conveyors[1].enableSpeedBursts = true;
                 else if (rand > 0.4f)
-                    conveyors[0].enableHide = true;
+                    conveyors[1].enableHide = true;
             }
 
             conveyors[1].ConveyorWidth = ScreenWidthUnits * 2 + (conveyors[1].Targets + conveyors[1].BonusTargets + conveyors[1].BadTargets) * (ScreenWidthUnits / 2);

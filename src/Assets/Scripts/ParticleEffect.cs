@@ -30,7 +30,7 @@ public class ParticleEffect : MonoBehaviour {
         if (randomPitch)
             pitch = 0.8f + UnityEngine.Random.value * 0.4f;
         else pitch = 1f;
-        Sounds.instance.Splash(pitch);
+        Sounds.instance.Play(sounds[index], pitch);
     }
 
     public void RotateElement(float angle)

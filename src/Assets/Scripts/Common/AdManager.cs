@@ -500,6 +500,8 @@ public class AdManager : MonoBehaviour, IRevMobListener  {
         {
             return;
         }
+        if (interstitial != null)
+            interstitial.Destroy();
         interstitial = new InterstitialAd(adUnitId);
         interstitial.OnAdClosed += HandleOnAdClosed;
         AdRequest request = this.GenerateRequestAdmob();

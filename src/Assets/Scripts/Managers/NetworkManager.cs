@@ -5,6 +5,7 @@ using System;
 public class NetworkManager : MonoBehaviour {
 	public static Action<bool> ConnectivityChanged;
 	static bool connected = false;
+	bool checkedOnce;
 
 	void Start()
 	{
@@ -22,12 +23,13 @@ public class NetworkManager : MonoBehaviour {
 				ConnectivityChanged(true);
 			}
 		}
-		else
+		else if (connected || !checkedOnce)
 		{
 			connected = false;
 			SendMessage("ConnectivityChanged", false);
 			ConnectivityChanged(false);
 		}
+		checkedOnce = true;
 	}
 
 	public static bool Connected { get { return connected; } }

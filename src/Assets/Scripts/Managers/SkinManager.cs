@@ -78,7 +78,10 @@ public class SkinManager : MonoBehaviour
                 WWW image = new WWW(Config.BundleURL + skin.file);
                 yield return image;
                 if (String.IsNullOrEmpty(image.error))
-                    skin.SkinPreview = Sprite.Create(image.texture, new Rect(0, 0, image.texture.width, image.texture.height), new Vector2(0.5f, 0.5f));
+                {
+                    Texture2D texture = image.texture;
+                    skin.SkinPreview = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+                }
                 image.Dispose();
             }
         }

@@ -5,7 +5,7 @@ public class Sounds : MonoBehaviour
 {
     public static Sounds instance;
 
-    public AudioClip ShootClip, BonusClip, LoseClip, SplashClip, ClickClip, UnlockClip, BuyClip;
+    public AudioClip ShootClip, BonusClip, LoseClip, ClickClip, UnlockClip, BuyClip;
 
     private AudioSource source;
 
@@ -16,7 +16,7 @@ public class Sounds : MonoBehaviour
         source = GetComponent<AudioSource>();
     }
 
-    private void Play(AudioClip clip, float pitch = 1f)
+    public void Play(AudioClip clip, float pitch = 1f)
     {
         source.pitch = pitch;
         source.PlayOneShot(clip);
@@ -35,11 +35,6 @@ public class Sounds : MonoBehaviour
     public void Lose()
     {
         Play(LoseClip);
-    }
-
-    public void Splash(float pitch)
-    {
-        Play(SplashClip, pitch);
     }
 
     public void Click()

@@ -48,7 +48,10 @@ public class SkinMenu : MonoBehaviour {
 		if (instance == null)
 			instance = this;
 		else
+		{
 			Destroy(this);
+			return;
+		}
 
 		buttons = new List<SkinButton>();
 		pages = new List<GameObject>();
