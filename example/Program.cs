@@ -37,7 +37,7 @@ public static class Program
                 Engine.Key(KeyCode.Escape);
                 break;
             case "wait":
-                if (words.Length < 2 || !float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
+                if (words.Length < 2 || !float.TryParse(words[1], System.Globalization.CultureInfo.InvariantCulture, out float seconds))
                     goto default;
                 Engine.Run(seconds);
                 return;
